@@ -205,7 +205,7 @@ namespace GenieBrowse
 					BrowseDataTable.Clear();
                     BrowseDataTable.ReadXml(browseFile);
 				}
-				catch (IOException ex)
+				catch (Exception ex) when (ex is IOException || ex is System.Xml.XmlException)
 				{
 					_host.EchoText("Error reading Browse settings file: " + ex.Message);
 				}

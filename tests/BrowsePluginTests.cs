@@ -134,16 +134,18 @@ namespace GenieBrowse.Tests
 		[Fact]
 		public void FileErrorsAreReported()
 		{
-			// A file that another opener holds, then a folder that is not there to write to.
+			// A file that another opener holds, a file that is not well-formed, then a folder that is not there to write to.
 			Load("wiki", "w/%s");
 			using (File.Open(Path.Combine(_pluginPath, "GenieBrowse.xml"), FileMode.Open, FileAccess.Read, FileShare.None))
 			{
 				_plugin.Initialize(this);
 			}
+			File.WriteAllText(Path.Combine(_pluginPath, "GenieBrowse.xml"), "<DocumentElement><BrowseTable><Name>x</URL>");
+			_plugin.Initialize(this);
 			_pluginPath = Path.Combine(_pluginPath, "missing");
 			_plugin.Initialize(this);
 			BrowsePlugin.SaveSettings();
-			Assert.Equal(new[] { "Error reading Browse settings file: ", "Error writing to Browse settings file: " }, _echoed.Select(l => l.Substring(0, l.IndexOf(':') + 2)));
+			Assert.Equal(new[] { "Error reading Browse settings file: ", "Error reading Browse settings file: ", "Error writing to Browse settings file: " }, _echoed.Select(l => l.Substring(0, l.IndexOf(':') + 2)));
 		}
 	}
 }
